@@ -40,6 +40,11 @@ namespace uxweb
 			}//end if
 		}//end Page_Load
 
+		private void btnSearch2_Click(object sender, System.Web.UI.ImageClickEventArgs e)
+		{
+			doSearch(txtSearch2.Text);
+		}
+
 		private void doSearch(string search)
 		{
 			string SearchCriteria = search.Replace("\"","");
@@ -182,6 +187,7 @@ namespace uxweb
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.btnSearch2.Click += new System.Web.UI.ImageClickEventHandler(this.btnSearch2_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
