@@ -102,13 +102,13 @@ namespace System.Data.OleDb
 				values["filename"] = Path.GetFileName(file);
 
 				Hashtable row = CollectionsUtil.CreateCaseInsensitiveHashtable();
-				foreach (string column in query.Groups["columns"].Value.Split(','))
+				foreach (string column in Regex.Split(query.Groups["columns"].Value, "\\s*,\\s*"))
 				{
-					if (!values.ContainsKey(column.Trim()))
+					if (!values.ContainsKey(column))
 					{
 						throw new OleDbException("Unknown column " + column);
 					}
-					row[column.Trim()] = values[column.Trim()];
+					row[column] = values[column];
 				}
 				int at = ranks.Count;
 				while (query.Groups["order"].Success && at > 0 && (int)ranks[at - 1] < rank)
