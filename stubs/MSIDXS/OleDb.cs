@@ -51,6 +51,7 @@ namespace System.Data.OleDb
 		public OleDbConnection Connection;
 		public string CommandText;
 
+		const string Markup = "<[^>]*>";
 		const string Condition = "(?:CONTAINS\\(\\s*(?<column>\\w+)\\s*,\\s*'\"(?<value>[^\"']*)\"'\\s*\\)|filename\\s*<>\\s*'(?<excluded>[^']*)')";
 
 		public OleDbDataReader ExecuteReader()
@@ -86,10 +87,15 @@ namespace System.Data.OleDb
 			ArrayList rows = new ArrayList(), ranks = new ArrayList();
 			foreach (string file in Directory.GetFiles(Connection.Folder, pattern, SearchOption.AllDirectories))
 			{
+				string filename = Path.GetFileName(file);
+				if (excluded.Contains(filename.ToLower()))
+				{
+					continue;
+				}
 				string html = File.ReadAllText(file);
-				string text = Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), "\\s+", " ").Trim();
+				string text = Regex.Replace(Regex.Replace(html, Markup, " "), "\\s+", " ").Trim();
 				int rank = phrase == null ? 0 : Regex.Matches(text, Regex.Escape(phrase), RegexOptions.IgnoreCase).Count;
-				if (excluded.Contains(Path.GetFileName(file).ToLower()) || (phrase != null && rank == 0))
+				if (phrase != null && rank == 0)
 				{
 					continue;
 				}
@@ -99,7 +105,7 @@ namespace System.Data.OleDb
 				values["characterization"] = text.Length > 200 ? text.Substring(0, 200) + "..." : text;
 				values["rank"] = rank;
 				values["vpath"] = file.Substring(Connection.Folder.TrimEnd(Path.DirectorySeparatorChar).Length).Replace(Path.DirectorySeparatorChar, '/');
-				values["filename"] = Path.GetFileName(file);
+				values["filename"] = filename;
 
 				Hashtable row = CollectionsUtil.CreateCaseInsensitiveHashtable();
 				foreach (string column in Regex.Split(query.Groups["columns"].Value, "\\s*,\\s*"))
@@ -128,7 +134,7 @@ namespace System.Data.OleDb
 			{
 				return DBNull.Value;
 			}
-			return Regex.Replace(m.Groups[2].Value, "<[^>]*>", "").Trim();
+			return Regex.Replace(m.Groups[2].Value, Markup, "").Trim();
 		}
 	}
 
