@@ -9,21 +9,24 @@ namespace UXHttpHandler
 		public void ProcessRequest(HttpContext context)
 		{
 			string sPath = context.Request["url"].ToString();
-			string searchTerm = context.Request["searchterm"].ToString();
+			string searchTerm = context.Request["searchterm"];
 			string sFile=context.Server.MapPath(sPath);
 
-			if (File.Exists(sFile))
+			if (File.Exists(sFile) && Path.GetExtension(sFile).ToLower() == ".htm")
 			{
 				StreamReader streamreader = new StreamReader(sFile,Encoding.Default);
-				string html = streamreader.ReadToEnd();
-
-				StringBuilder sb = new StringBuilder(html);
-				StringBuilder sb1= sb.Replace(searchTerm, "<span style='font-weight:bold;background-color:yellow'>" + searchTerm+"</span>");
-				StringBuilder sb2= sb1.Replace("<<span style='font-weight:bold;background-color:yellow'>" + searchTerm+"</span>", "<" + searchTerm);
-
 				try
 				{
-					context.Response.Write(sb2.ToString()); 
+					string html = streamreader.ReadToEnd();
+
+					StringBuilder sb = new StringBuilder(html);
+					if (searchTerm != null && searchTerm.Length > 0)
+					{
+						sb.Replace(searchTerm, "<span style='font-weight:bold;background-color:yellow'>" + searchTerm+"</span>");
+						sb.Replace("<<span style='font-weight:bold;background-color:yellow'>" + searchTerm+"</span>", "<" + searchTerm);
+					}
+
+					context.Response.Write(sb.ToString()); 
 					context.Response.Flush();  
 				}
 				catch
