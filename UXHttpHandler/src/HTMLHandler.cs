@@ -8,7 +8,7 @@ namespace UXHttpHandler
 	{
 		public void ProcessRequest(HttpContext context)
 		{
-			string sPath = context.Request["url"].ToString();
+			string sPath = context.Request["url"];
 			string searchTerm = context.Request["searchterm"];
 			string sFile=context.Server.MapPath(sPath);
 

@@ -32,10 +32,10 @@ namespace uxweb
 			{
 				// This reads from the query string or the form, and a missing value skips the
 				// search.
-				object Key=Request["txtSearch"];
+				string Key=Request["txtSearch"];
 				if (Key!=null)
 				{
-					doSearch(Key.ToString());
+					doSearch(Key);
 				}//end if
 			}//end if
 		}//end Page_Load
